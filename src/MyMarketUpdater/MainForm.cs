@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -39,6 +40,7 @@ namespace MyMarketUpdater
 
         private readonly HttpClient httpClient;
         Resource resource = new ResourceIR();
+        string updateUrl = ConfigurationManager.AppSettings["UpdateUrl"];
         public MainForm()
         {
             InitializeComponent();
@@ -100,7 +102,7 @@ namespace MyMarketUpdater
             try
             {
                 UpdateStatus(resource.DownloadingVersionInfo);
-                var response = await httpClient.GetStringAsync("https://www.updates.example/downloads/mymarketver.json");
+                var response = await httpClient.GetStringAsync(updateUrl + "mymarketver.json");
 
 
                 string serverVersionPath = Path.Combine(Directory.GetCurrentDirectory(), "mymarketverserver.json");
@@ -169,7 +171,7 @@ namespace MyMarketUpdater
 
         private async Task DownloadAndExtractZip()
         {
-            string zipUrl = "https://www.updates.example/downloads/mymarket.zip";
+            string zipUrl = updateUrl + "mymarket.zip";
             string downloadPath = Path.Combine(Directory.GetCurrentDirectory(), "mymarket.zip");
             try
             {
