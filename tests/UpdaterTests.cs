@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using MyMarketUpdater;
@@ -104,7 +105,7 @@ public class UpdaterTests : IDisposable
             Tuple.Create("mymarket.exe", File.ReadAllBytes(Path.Combine(stubFolder, "mymarket.exe"))),
             Tuple.Create("data/", (byte[])null),
             Tuple.Create("data/items.txt", new byte[] { 1, 2, 3 }),
-            Tuple.Create("readme.txt", new byte[] { 110, 101, 119 }),
+            Tuple.Create("readme.txt", Encoding.ASCII.GetBytes("new")),
             Tuple.Create("MyMarketUpdater.exe", new byte[] { 4 }));
         using (new UpdateServer(zip))
         using (var form = Open("{\"version\":\"1.0.0\"}"))
