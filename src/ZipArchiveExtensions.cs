@@ -31,6 +31,7 @@ public static class ZipArchiveExtensions
             else if (file.Name.ToLower() != "mymarketupdater.exe")
             {
                 Console.WriteLine(file.Name.ToLower());
+                Directory.CreateDirectory(Path.GetDirectoryName(completeFileName));
                 file.ExtractToFile(completeFileName, true);
             }
         }

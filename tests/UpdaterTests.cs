@@ -83,16 +83,19 @@ public class UpdaterTests : IDisposable
     [Fact]
     public void UpToDateClosesByItself()
     {
-        File.WriteAllText("mymarketver.json", UpdateServer.VersionJson);
-        using (new UpdateServer())
-        using (var form = new MainForm())
+        foreach (var localVersion in new[] { UpdateServer.VersionJson, "{\"version\":\"10.0.0\"}" })
         {
-            var status = form.Controls["lblStatus"];
-            var button = form.Controls["btnUpdate"];
-            form.Show();
-            Assert.True(Pump(() => form.IsDisposed));
-            Assert.Equal(resource.NoUpdateAvailable, status.Text);
-            Assert.False(button.Enabled);
+            File.WriteAllText("mymarketver.json", localVersion);
+            using (new UpdateServer())
+            using (var form = new MainForm())
+            {
+                var status = form.Controls["lblStatus"];
+                var button = form.Controls["btnUpdate"];
+                form.Show();
+                Assert.True(Pump(() => form.IsDisposed));
+                Assert.Equal(resource.NoUpdateAvailable, status.Text);
+                Assert.False(button.Enabled);
+            }
         }
     }
 
@@ -105,6 +108,7 @@ public class UpdaterTests : IDisposable
             Tuple.Create("mymarket.exe", File.ReadAllBytes(Path.Combine(stubFolder, "mymarket.exe"))),
             Tuple.Create("data/", (byte[])null),
             Tuple.Create("data/items.txt", new byte[] { 1, 2, 3 }),
+            Tuple.Create("lib/tools.txt", new byte[] { 5 }),
             Tuple.Create("readme.txt", Encoding.ASCII.GetBytes("new")),
             Tuple.Create("MyMarketUpdater.exe", new byte[] { 4 }));
         using (new UpdateServer(zip))
@@ -117,6 +121,7 @@ public class UpdaterTests : IDisposable
             Assert.Equal(resource.ExtractionComplete, Status(form));
             Assert.True(File.Exists("mymarket.exe"));
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes("data/items.txt"));
+            Assert.Equal(new byte[] { 5 }, File.ReadAllBytes("lib/tools.txt"));
             Assert.Equal("new", File.ReadAllText("readme.txt"));
             Assert.False(File.Exists("MyMarketUpdater.exe"));
             Assert.Equal(UpdateServer.VersionJson, File.ReadAllText("mymarketver.json"));

@@ -51,8 +51,8 @@ namespace MyMarketUpdater
             lblStatus.MaximumSize = new Size(500, 300);
 
             this.Text = resource.AppTitle;
-            lblServerVersion.Text = resource.ServerVersion;
-            lblLocalVersion.Text = resource.LocalVersion;
+            UpdateServerVersionLabel();
+            UpdateLocalVersionLabel();
 
             this.RightToLeft = RightToLeft.Yes;
             this.RightToLeftLayout = true;
@@ -115,7 +115,7 @@ namespace MyMarketUpdater
                 UpdateStatus(string.Format(resource.VersionAvailable, versionInfo.version));
 
 
-                if (string.Compare(localVersionInfo?.version?.ToString() ?? "", versionInfo?.version?.ToString() ?? "") >= 0)
+                if (new Version(localVersionInfo?.version?.ToString() ?? "0.0").CompareTo(new Version(versionInfo?.version?.ToString() ?? "0.0")) >= 0)
                 {
                     UpdateStatus(resource.NoUpdateAvailable);
                     btnUpdate.Enabled = false;
