@@ -88,12 +88,12 @@ namespace MyMarketUpdater
 
         private void UpdateLocalVersionLabel()
         {
-            lblLocalVersion.Text = string.Format(resource.LocalVersion, (localVersionInfo?.version?.ToString() ?? ""));
+            lblLocalVersion.Text = string.Format(resource.LocalVersion, localVersionInfo?.version ?? "");
         }
 
         private void UpdateServerVersionLabel()
         {
-            lblServerVersion.Text = string.Format(resource.ServerVersion, versionInfo?.version?.ToString() ?? "");
+            lblServerVersion.Text = string.Format(resource.ServerVersion, versionInfo?.version ?? "");
         }
 
 
@@ -115,7 +115,7 @@ namespace MyMarketUpdater
                 UpdateStatus(string.Format(resource.VersionAvailable, versionInfo.version));
 
 
-                if (new Version(localVersionInfo?.version?.ToString() ?? "0.0").CompareTo(new Version(versionInfo?.version?.ToString() ?? "0.0")) >= 0)
+                if (new Version(localVersionInfo?.version ?? "0.0").CompareTo(new Version(versionInfo?.version ?? "0.0")) >= 0)
                 {
                     UpdateStatus(resource.NoUpdateAvailable);
                     btnUpdate.Enabled = false;
