@@ -30,9 +30,8 @@ namespace MyMarketUpdater
 
         private static Info ReadToObject(string json)
         {
-            var deserializedUser = new Info();
             var ms = new MemoryStream(Encoding.UTF8.GetBytes(json));
-            var serializer = new DataContractJsonSerializer(deserializedUser.GetType());
+            var serializer = new DataContractJsonSerializer(typeof(Info));
             var retVal = serializer.ReadObject(ms) as Info;
             ms.Close();
             return retVal;
